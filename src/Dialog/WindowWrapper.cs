@@ -1,0 +1,23 @@
+using System;
+using System.Windows.Forms;
+
+namespace FixSFCDetails.Dialog
+{
+    /// <summary>
+    /// Lets a raw window handle be used wherever an IWin32Window owner is expected.
+    /// </summary>
+    public class WindowWrapper : IWin32Window
+    {
+        private nint _hwnd;
+
+        public WindowWrapper(nint handle)
+        {
+            _hwnd = handle;
+        }
+
+        public nint Handle
+        {
+            get { return _hwnd; }
+        }
+    }
+}
