@@ -65,7 +65,6 @@ namespace FixSFCDetails
 
         public MainForm()
         {
-            InitializeComponent();
             // Upgrade copies settings from the previous installed version's store. The flag makes
             // that happen only on the first run after an update.
             if (Properties.Settings.Default.UpdateRequired)
@@ -77,6 +76,7 @@ namespace FixSFCDetails
             // -1 means no language was ever chosen, so the current culture is kept.
             if (Properties.Settings.Default.Lang != -1)
                 CommonUtil.SetLang(Properties.Settings.Default.Lang);
+            InitializeComponent();
             if (!string.IsNullOrWhiteSpace(Properties.Settings.Default.SFCDetailsFile))
                 SettingManager.SFCDetailsFile = Properties.Settings.Default.SFCDetailsFile;
             if (!string.IsNullOrWhiteSpace(Properties.Settings.Default.BadSysDir))
