@@ -1337,7 +1337,7 @@ namespace FixSFCDetails
                 ProcessStartInfo psi = new ProcessStartInfo();
                 psi.WindowStyle = ProcessWindowStyle.Normal;
                 psi.FileName = "notepad.exe";
-                psi.Arguments = fixedDetailsFile;
+                psi.Arguments = "\"" + fixedDetailsFile + "\"";
                 proc.StartInfo = psi;
                 proc.Start();
             }
@@ -1382,7 +1382,7 @@ namespace FixSFCDetails
                 ProcessStartInfo psi = new ProcessStartInfo();
                 psi.WindowStyle = ProcessWindowStyle.Normal;
                 psi.FileName = "notepad.exe";
-                psi.Arguments = System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + "FixSFCDetails\\" + "Logs\\" + "FixSFCDetails.log";
+                psi.Arguments = "\"" + System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + "FixSFCDetails\\" + "Logs\\" + "FixSFCDetails.log" + "\"";
                 proc.StartInfo = psi;
                 proc.Start();
             }

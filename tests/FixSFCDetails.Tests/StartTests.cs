@@ -1,0 +1,40 @@
+using System.IO;
+using System.Windows.Forms;
+using FixSFCDetails.Manager;
+using FixSFCDetailsBase.Manager;
+using Xunit;
+
+namespace FixSFCDetails.Tests
+{
+    public class StartTests : UiTest
+    {
+        [Fact]
+        public void StartOpensTheWindowMakesTheFoldersAndInstallsTheService()
+        {
+            MainForm form = Ui.StartMain();
+
+            Assert.True(form.Visible);
+            Assert.Equal("Search", Ui.Field<Button>(form, "btnSearchFile").Text);
+            Assert.Equal("Fix", Ui.Field<Button>(form, "btnFix").Text);
+            Assert.Equal(6, Ui.Field<DataGridView>(form, "fileGridView").Columns.Count);
+            Assert.Equal("Corrupted File", Ui.Field<DataGridView>(form, "fileGridView").Columns[3].HeaderText);
+            Assert.True(Directory.Exists(SettingManager.FixedDetailsDir));
+            Assert.True(Directory.Exists(SettingManager.NotFixedResDir));
+
+            // The service task installs and starts the helper service, then saves both versions.
+            Ui.WaitFor(() => form.Version.ToString().Equals(Ui.Settings["LastMainVersion"]));
+            Assert.True(new ServiceManager().IsRunning());
+            Assert.Contains("RUNNING", File.ReadAllText(Root + "/sc.json"));
+            // The URL data is never left null.
+            Ui.WaitFor(() => SettingManager.UrlsData != null);
+
+            // Nothing changed and the service runs: the second start leaves it alone.
+            string state = File.ReadAllText(Root + "/sc.json");
+            File.SetLastWriteTimeUtc(Root + "/sc.json", new System.DateTime(2001, 1, 1));
+            Ui.StartMain();
+            Ui.Pump(3000);
+            Assert.Equal(new System.DateTime(2001, 1, 1), File.GetLastWriteTimeUtc(Root + "/sc.json"));
+            Assert.Equal(state, File.ReadAllText(Root + "/sc.json"));
+        }
+    }
+}
