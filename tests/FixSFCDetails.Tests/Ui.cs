@@ -228,9 +228,12 @@ namespace FixSFCDetails.Tests
             proc = Process.Start(new ProcessStartInfo("python3", $"\"{Ui.RepoDir()}/stubs/server.py\" {port} \"{folder}\"")
             {
                 UseShellExecute = false,
-                RedirectStandardOutput = true
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
             });
             proc.StandardOutput.ReadLine();
+            // Its request log is read and dropped.
+            proc.BeginErrorReadLine();
         }
 
         public void Dispose()
