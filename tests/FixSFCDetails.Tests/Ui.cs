@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Configuration;
 using System.Diagnostics;
 using System.IO;
@@ -117,7 +118,9 @@ namespace FixSFCDetails.Tests
             // Lower case: the search compares paths in lower case, and this file system is not.
             Root = Path.Combine(Path.GetTempPath(), "fixsfc_" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Directory.CreateDirectory(Root);
-            Ui.Settings.Reset();
+            // Back to the defaults (Mono's Reset keeps what was saved).
+            foreach (SettingsProperty p in Ui.Settings.Properties)
+                Ui.Settings[p.Name] = TypeDescriptor.GetConverter(p.PropertyType).ConvertFromInvariantString((string)p.DefaultValue);
             Ui.Settings["Lang"] = 2;
             Ui.Settings["UpdateRequired"] = false;
             Ui.Settings.Save();
