@@ -27,12 +27,11 @@ namespace FixSFCDetails.Tests
             Assert.Equal(Root + "/d1/windows;" + Root + "/d2/windows", SettingManager.SrcSysDir);
             Assert.Equal(Root + "/backup", SettingManager.CpyToDir);
             Assert.True(SettingManager.AutoBackup);
-            Ui.Settings.Reload();
-            Assert.Equal(Root + "/sfcdetails.txt", Ui.Settings["SFCDetailsFile"]);
-            Assert.Equal(Root + "/windows", Ui.Settings["BadSysDir"]);
-            Assert.Equal(Root + "/d1/windows;" + Root + "/d2/windows", Ui.Settings["SrcSysDir"]);
-            Assert.Equal(Root + "/backup", Ui.Settings["CpyToDir"]);
-            Assert.Equal(true, Ui.Settings["AutoBackup"]);
+            Assert.Equal(Root + "/sfcdetails.txt", Ui.Saved("SFCDetailsFile"));
+            Assert.Equal(Root + "/windows", Ui.Saved("BadSysDir"));
+            Assert.Equal(Root + "/d1/windows;" + Root + "/d2/windows", Ui.Saved("SrcSysDir"));
+            Assert.Equal(Root + "/backup", Ui.Saved("CpyToDir"));
+            Assert.Equal("True", Ui.Saved("AutoBackup"));
 
             Ui.OnDialog<SettingForm>(d =>
             {

@@ -19,16 +19,14 @@ namespace FixSFCDetails.Tests
             Assert.Equal("找到 2 个损坏的文件：1 个有源文件，1 个没有。", lblRes.Text);
             Assert.Equal("未修复", grid.Rows[1].Cells[2].Value);
             Assert.Equal("修复", grid.Rows[1].Cells[0].Value);
-            Ui.Settings.Reload();
-            Assert.Equal(1, Ui.Settings["Lang"]);
+            Assert.Equal("1", Ui.Saved("Lang"));
 
             Ui.Click(form, "englishToolStripMenuItem");
             Assert.Equal("Fix", Ui.Field<Button>(form, "btnFix").Text);
             Assert.Equal("Setting", Ui.Field<ToolStripMenuItem>(form, "settingToolStripMenuItem").Text);
             Assert.Equal("Found 2 corrupted files: 1 with a source file, 1 without.", lblRes.Text);
             Assert.Equal("Not Fixed", grid.Rows[1].Cells[2].Value);
-            Ui.Settings.Reload();
-            Assert.Equal(2, Ui.Settings["Lang"]);
+            Assert.Equal("2", Ui.Saved("Lang"));
 
             // A window created after the choice comes up in the saved language.
             Ui.Click(form, "chineseToolStripMenuItem");

@@ -27,6 +27,19 @@ namespace FixSFCDetails.Tests
             (ApplicationSettingsBase)typeof(MainForm).Assembly.GetType("FixSFCDetails.Properties.Settings")
                 .GetProperty("Default").GetValue(null);
 
+        /// <summary>
+        /// A setting as a new start reads it from the saved file.
+        /// </summary>
+        public static string Saved(string name)
+        {
+            // Mono keeps them in the newest user.config below the local application data folder.
+            string file = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "user.config", SearchOption.AllDirectories)
+                .Where(f => f.Contains("FixSFCDetails")).OrderBy(File.GetLastWriteTimeUtc).Last();
+            System.Xml.XmlNode node = new System.Xml.XmlDocument { InnerXml = File.ReadAllText(file) }
+                .SelectSingleNode("//setting[@name='" + name + "']/value");
+            return node?.InnerText;
+        }
+
         public static T Field<T>(object o, string name) =>
             (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 

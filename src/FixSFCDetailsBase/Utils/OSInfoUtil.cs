@@ -54,7 +54,7 @@ namespace FixSFCDetailsBase.Utils
         private static void AppendNotFixedRes(string str)
         {
             Directory.CreateDirectory(SettingManager.NotFixedResDir);
-            File.AppendAllText(SettingManager.NotFixedResDir + "\\" + SettingManager.NotFixedResFileName, str, Encoding.UTF8);
+            File.AppendAllText(SettingManager.NotFixedResDir + "\\" + SettingManager.NotFixedResFileName, str);
         }
     }
 }
