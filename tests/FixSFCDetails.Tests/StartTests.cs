@@ -22,9 +22,9 @@ namespace FixSFCDetails.Tests
             Assert.True(Directory.Exists(SettingManager.NotFixedResDir));
 
             // The service task installs and starts the helper service, then saves both versions.
-            Ui.WaitFor(() => form.Version.ToString().Equals(Ui.Settings["LastMainVersion"]));
+            Ui.WaitFor(() => File.Exists(Root + "/sc.json") && File.ReadAllText(Root + "/sc.json").Contains("RUNNING")
+                && form.Version.ToString().Equals(Ui.Settings["LastMainVersion"]));
             Assert.True(new ServiceManager().IsRunning());
-            Assert.Contains("RUNNING", File.ReadAllText(Root + "/sc.json"));
             // The URL data is never left null.
             Ui.WaitFor(() => SettingManager.UrlsData != null);
 
