@@ -1,7 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
-using System.Reflection;
 using FixSFCDetailsBase.Manager;
 using NLog;
 
@@ -34,8 +32,7 @@ namespace FixSFCDetails.Manager
         public void InstallAndStart()
         {
             log.Trace("Func InstallAndStart IN.");
-            string svcFile = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), SettingManager.FixSvcName + ".exe");
-            RunSc("create " + SettingManager.FixSvcName + " binPath= \"" + svcFile + "\" start= auto");
+            RunSc("create " + SettingManager.FixSvcName + " binPath= \"" + SettingManager.FixSvcFile + "\" start= auto");
             RunSc("start " + SettingManager.FixSvcName);
             log.Trace("Func InstallAndStart OUT.");
         }

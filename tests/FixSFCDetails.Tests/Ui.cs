@@ -148,12 +148,12 @@ namespace FixSFCDetails.Tests
         /// <summary>
         /// The server stand-in, named by the urls.xml that the next start reads.
         /// </summary>
-        protected StubServer Serve(string serverUrlsXml = null)
+        protected StubServer Serve()
         {
             StubServer server = new StubServer(Root + "/server");
             Directory.CreateDirectory(SettingManager.FixedDetailsDir);
             File.WriteAllText(SettingManager.FixedDetailsDir + "/urls.xml", UrlsXml(server, 0, ""));
-            File.WriteAllText(server.Folder + "/urls.xml", serverUrlsXml ?? UrlsXml(server, 0, ""));
+            File.WriteAllText(server.Folder + "/urls.xml", UrlsXml(server, 0, ""));
             return server;
         }
 

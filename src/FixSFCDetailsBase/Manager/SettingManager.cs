@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Reflection;
 using FixSFCDetailsBase.Models.Api.UrlsBase;
 
 namespace FixSFCDetailsBase.Manager
@@ -30,8 +32,9 @@ namespace FixSFCDetailsBase.Manager
         public static string UploadNotFixedResFlagFileMutex = "FixSFCDetailsUploadNotFixedResFlagFileMutex";
         public static string UploadNotFixedResFlagFile = "UploadNotFixedRes.flag";
         public static string FixMain = "FixMain";
-        // The helper service's name; its executable is this name plus ".exe" in the program's folder.
+        // The helper service's name, and its executable in the program's folder.
         public static string FixSvcName = "FixSFCDetailsSvc";
+        public static string FixSvcFile = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), FixSvcName + ".exe");
 
         public static string UrlsXmlName = "urls.xml";
         public static UrlsXmlBase UrlsData = null;

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Security.Cryptography;
 using System.Threading;
 using FixSFCDetailsBase.Manager;
@@ -63,10 +62,9 @@ namespace FixSFCDetailsBase.Utils
         /// </summary>
         public static string FixSvcVersion()
         {
-            string svcFile = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), SettingManager.FixSvcName + ".exe");
-            if (!File.Exists(svcFile))
+            if (!File.Exists(SettingManager.FixSvcFile))
                 return string.Empty;
-            return FileVersionInfo.GetVersionInfo(svcFile).FileVersion ?? string.Empty;
+            return FileVersionInfo.GetVersionInfo(SettingManager.FixSvcFile).FileVersion ?? string.Empty;
         }
 
         /// <summary>
