@@ -217,6 +217,14 @@ namespace FixSFCDetails.Tests
 
         public virtual void Dispose()
         {
+            // A started window's background tasks read the shared settings; they end (the service
+            // task last, with its save) before the next test sets them for itself.
+            MainForm started = Application.OpenForms.OfType<MainForm>().FirstOrDefault();
+            if (started != null)
+            {
+                Ui.WaitFor(() => started.Version.ToString().Equals(Ui.Settings["LastMainVersion"]));
+                Ui.Pump(300);
+            }
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
                 f.Dispose();
             Directory.Delete(Root, true);
