@@ -82,6 +82,7 @@ namespace FixSFCDetails
             sf.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
             // The 2-pixel offset keeps the text inside the border.
             e.Graphics.DrawString(tipStr, tipFont, Brushes.Black, new PointF(2f, 2f), sf);
+            tipFont.Dispose();
         }
 
         /// <summary>
@@ -99,6 +100,7 @@ namespace FixSFCDetails
                 sf.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
                 Font popFont = new Font("Arial", 16);
                 SizeF sizef = graphics.MeasureString(tipStr, popFont, PointF.Empty, sf);
+                popFont.Dispose();
                 // This rounds up, so a measured width of 120.3 becomes 121 and the last glyph is
                 // not cut off.
                 Size popSize = Size.Ceiling(sizef);

@@ -157,6 +157,10 @@ namespace FixSFCDetails
                 {
                     log.Info("Properties.Settings.Default.ProcID: " + Properties.Settings.Default.ProcID.ToString());
                     int id = Properties.Settings.Default.ProcID;
+                    // The saved id is used once, so a later start never kills a process that has
+                    // reused it.
+                    Properties.Settings.Default.ProcID = 0;
+                    Properties.Settings.Default.Save();
                     // GetProcessById throws when no process has the saved id. That case is normal
                     // and is only logged at Info level.
                     Process proc = Process.GetProcessById(id);
@@ -552,6 +556,8 @@ namespace FixSFCDetails
             catch (Exception e)
             {
                 log.Error(e, e.Message);
+                // The search ends here, so it says so and can be started again.
+                Invoke(new SetLblResStatusDelegate(SetLblResStatus), new object[] { Color.Red, "LblResSearchFailed" });
             }
             log.Trace("Func CompareAndCopyTo OUT.");
         }
@@ -883,12 +889,13 @@ namespace FixSFCDetails
             lblRes.ForeColor = color;
             lblRes.Text = Common.LocRM.GetString(keyStr);
             lblRes.Tag = new string[] { keyStr };
-            // These are the messages that end a search before it starts, so the search button is
-            // enabled again. Other keys leave it as set by ControlEnable.
+            // These are the messages that end a search before it starts or when it fails, so the
+            // search button is enabled again. Other keys leave it as set by ControlEnable.
             if (keyStr == "LblResSFCZero"
                 || keyStr == "LblResCorruptedSystemNotExist"
                 || keyStr == "LblResSrcSystemNotExist"
-                || keyStr == "LblResBackupNotExist")
+                || keyStr == "LblResBackupNotExist"
+                || keyStr == "LblResSearchFailed")
             {
                 btnSearchFile.Enabled = true;
             }
@@ -963,7 +970,7 @@ namespace FixSFCDetails
                 lblRes.ForeColor = Color.Red;
                 // Replacement at reboot happens only after a restart. The shutdown privilege is
                 // granted just for the Reboot call.
-                if (MessageBox.Show(this, Common.LocRM.GetString("MessagBoxReboot")) == DialogResult.OK)
+                if (MessageBox.Show(this, Common.LocRM.GetString("MessagBoxReboot"), string.Empty, MessageBoxButtons.OKCancel) == DialogResult.OK)
                 {
                     PInvokePrivilege.GrantPrivileges();
                     PInvokePrivilege.GrantShutDown();

@@ -240,11 +240,11 @@ namespace FixSFCDetails
                             fileList.Add(info);
                         }
                     }
-                }
 
-                // Returns true also when the manifest download failed or no newer version exists.
-                // It returns false only when an exception was thrown.
-                bRet = true;
+                    // Returns true also when no newer version exists. It returns false when the
+                    // manifest download failed or an exception was thrown.
+                    bRet = true;
+                }
             }
             catch (Exception ex)
             {
@@ -313,8 +313,11 @@ namespace FixSFCDetails
                     {
                         // The current file is renamed aside rather than deleted or overwritten.
                         // Windows allows renaming a loaded executable or DLL, but not replacing it
-                        // in place.
-                        File.Move(s, s + ".del");
+                        // in place. A leftover ".del" from an earlier update goes first, and a
+                        // file that is new to this folder has nothing to rename aside.
+                        File.Delete(s + ".del");
+                        if (File.Exists(s))
+                            File.Move(s, s + ".del");
                         File.Move(s + ".tmp", s);
                     }
                 }
@@ -480,7 +483,9 @@ namespace FixSFCDetails
 
                         foreach (string s in backupFile)
                         {
-                            File.Move(s, s + ".del");
+                            File.Delete(s + ".del");
+                            if (File.Exists(s))
+                                File.Move(s, s + ".del");
                             File.Move(s + ".tmp", s);
                         }
                     }

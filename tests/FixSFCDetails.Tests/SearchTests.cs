@@ -26,6 +26,19 @@ namespace FixSFCDetails.Tests
         }
 
         [Fact]
+        public void SearchThatFailsSaysSoAndCanBeStartedAgain()
+        {
+            // A file where the backup's folder must go makes the backup throw.
+            Directory.CreateDirectory(Root + "/backup");
+            File.WriteAllText(Root + "/backup/CorruptedSystem", "");
+
+            MainForm form = Search(until: "LblResSearchFailed");
+
+            Assert.Equal("The search failed. The log file has the details.", Ui.Field<Label>(form, "lblRes").Text);
+            Assert.True(Ui.Field<Button>(form, "btnSearchFile").Enabled);
+        }
+
+        [Fact]
         public void SearchRefusesInputsItCannotUse()
         {
             MainForm form = Ui.StartMain();

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using FixSFCDetails.Manager;
@@ -35,6 +36,20 @@ namespace FixSFCDetails.Tests
             Ui.Pump(3000);
             Assert.Equal(new System.DateTime(2001, 1, 1), File.GetLastWriteTimeUtc(Root + "/sc.json"));
             Assert.Equal(state, File.ReadAllText(Root + "/sc.json"));
+        }
+
+        [Fact]
+        public void StartEndsThePreviousInstanceAndForgetsItsId()
+        {
+            Process previous = Process.Start("sleep", "60");
+            Ui.Settings["ProcID"] = previous.Id;
+            Ui.Settings.Save();
+
+            Ui.StartMain();
+
+            Ui.WaitFor(() => previous.HasExited);
+            // A later start has no id, so it can't end a process that has taken it since.
+            Ui.WaitFor(() => Ui.Saved("ProcID") == "0");
         }
     }
 }

@@ -179,9 +179,10 @@ namespace FixSFCDetails.Tests
         /// <summary>
         /// A details log naming two corrupted files (and one of them again in other case): a.dll has
         /// a copy with the expected hash in the source Windows folder, b.dll has none. Auto backup is
-        /// on. Returns the window once the search has filled the grid.
+        /// on. Returns the window once the search has filled the grid (or ended with the result key
+        /// until).
         /// </summary>
-        protected MainForm Search(MainForm form = null)
+        protected MainForm Search(MainForm form = null, string until = "FillGridLblResText")
         {
             Directory.CreateDirectory(Root + "/windows/system32");
             Directory.CreateDirectory(Root + "/src/windows/system32");
@@ -207,7 +208,7 @@ namespace FixSFCDetails.Tests
             SettingManager.CpyToDir = Root + "/backup";
             SettingManager.AutoBackup = true;
             Ui.Field<Button>(form, "btnSearchFile").PerformClick();
-            Ui.WaitFor(() => ((string[])Ui.Field<Label>(form, "lblRes").Tag)?[0] == "FillGridLblResText", 300);
+            Ui.WaitFor(() => ((string[])Ui.Field<Label>(form, "lblRes").Tag)?[0] == until, 300);
             return form;
         }
 

@@ -48,9 +48,29 @@ namespace FixSFCDetails.Tests
                 Assert.Equal("Newest Ver: 9.0.0.0", Ui.Field<Label>(update, "lblNewVer").Text);
                 Assert.True(Ui.Field<Button>(update, "btnUpdate").Enabled);
                 // btnUpdate would restart the program after this; the swap is what it runs first.
+                // A ".del" left by an earlier update gives way.
+                File.WriteAllText(target + ".del", "earlier");
                 Assert.True((bool)Ui.Call(update, "UpdateAction"));
                 Assert.Equal("new", File.ReadAllText(target));
                 Assert.Equal("old", File.ReadAllText(target + ".del"));
+
+                // A file that the folder does not hold yet is added.
+                File.Delete(target);
+                Assert.True((bool)Ui.Call(update, "UpdateAction"));
+                Assert.Equal("new", File.ReadAllText(target));
+                Assert.False(File.Exists(target + ".del"));
+            }
+        }
+
+        [Fact]
+        public void UpdateCheckSaysItFailedWhenTheServerHasNoManifest()
+        {
+            using (Serve())
+            {
+                UpdateForm update = CheckForUpdates(Ui.StartMain());
+
+                Assert.Equal("Checking Updates Failed", Ui.Field<Label>(update, "lblNewVer").Text);
+                Assert.False(Ui.Field<Button>(update, "btnUpdate").Enabled);
             }
         }
 

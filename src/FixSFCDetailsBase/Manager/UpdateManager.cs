@@ -156,7 +156,10 @@ namespace FixSFCDetailsBase.Manager
                 }
                 foreach (string s in targetFiles)
                 {
-                    File.Move(s, s + ".del");
+                    // A leftover ".del" goes first; a file new to the folder has nothing to rename.
+                    File.Delete(s + ".del");
+                    if (File.Exists(s))
+                        File.Move(s, s + ".del");
                     File.Move(s + ".tmp", s);
                 }
                 targetFiles.Clear();
