@@ -153,7 +153,7 @@ namespace FixSFCDetails
                 Clipboard.SetText(paypal);
                 // After copying, the tooltip confirms it until the pointer enters the button
                 // again.
-                tipStr = Common.LocRM.GetString("PayPalCopySucess");
+                tipStr = Common.LocRM.GetString("PayPalCopySuccess");
                 tip.SetToolTip(btnPaypal, tipStr);
             }
             log.Trace("Func btnPaypal_MouseUp OUT.");

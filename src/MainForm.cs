@@ -493,15 +493,15 @@ namespace FixSFCDetails
                 log.Info("Deep Searching Start.");
                 List<string> startDirs = new List<string>();
                 startDirs.AddRange(srcSysDir);
-                DriveInfo[] dirves = DriveInfo.GetDrives();
-                for (int i = 0; i < dirves.Length; i++)
+                DriveInfo[] drives = DriveInfo.GetDrives();
+                for (int i = 0; i < drives.Length; i++)
                 {
-                    if (dirves[i].DriveType == DriveType.Network)
+                    if (drives[i].DriveType == DriveType.Network)
                     {
                         continue;
                     }
                     else
-                        startDirs.Add(dirves[i].Name);
+                        startDirs.Add(drives[i].Name);
                 }
                 foreach (string startDir in startDirs)
                 {
@@ -528,8 +528,8 @@ namespace FixSFCDetails
                                 {
                                     if ((fileFullPathList[fi].IndexOf("||") + 2) == fileFullPathList[fi].Length)
                                     {
-                                        int compareeRes = CalculateCompareBase64Sha256(itemFileFullPath, fileNameList[fi].combineHashList);
-                                        if (compareeRes == 0)
+                                        int compareRes = CalculateCompareBase64Sha256(itemFileFullPath, fileNameList[fi].combineHashList);
+                                        if (compareRes == 0)
                                         {
                                             fileFullPathList[fi] += itemFileFullPath;
                                         }
@@ -684,11 +684,11 @@ namespace FixSFCDetails
         {
             log.Trace("Func FillDataGridView IN.");
             int notFixCount = 0;
-            string[] haspPair = null;
+            string[] pathPair = null;
             fileGridView.Rows.Clear();
             for (int tmp = 0; tmp < fileFullPathList.Count; tmp++)
             {
-                haspPair = fileFullPathList[tmp].Split(new string[] { "||" }, 2, StringSplitOptions.None);
+                pathPair = fileFullPathList[tmp].Split(new string[] { "||" }, 2, StringSplitOptions.None);
                 int rowIdx = fileGridView.Rows.Add();
                 fileGridView.Rows[rowIdx].Cells[0].Value = Common.LocRM.GetString("CellFixStr");
                 fileGridView.Rows[rowIdx].Cells[1].Value = tmp + 1;
@@ -697,13 +697,13 @@ namespace FixSFCDetails
                 // to skip rows that are already handled.
                 fileGridView.Rows[rowIdx].Cells[2].Tag = -1; // -1 initialized, 2 fixed, 1 delay fixed
                 fileGridView.Rows[rowIdx].Cells[2].Style.BackColor = Color.Red;
-                fileGridView.Rows[rowIdx].Cells[3].Value = haspPair[0];
+                fileGridView.Rows[rowIdx].Cells[3].Value = pathPair[0];
                 // The hash pairs ride along in the Tag so that not-fixed reports and the details
                 // file can list them later.
                 fileGridView.Rows[rowIdx].Cells[3].Tag = corruptedFileList[tmp].combineHashList;
-                fileGridView.Rows[rowIdx].Cells[4].Value = haspPair[1];
+                fileGridView.Rows[rowIdx].Cells[4].Value = pathPair[1];
                 fileGridView.Rows[rowIdx].Cells[5].Value = false;
-                if (string.IsNullOrWhiteSpace(haspPair[1]))
+                if (string.IsNullOrWhiteSpace(pathPair[1]))
                     notFixCount++;
             }
             ControlEnable(true);
@@ -768,7 +768,7 @@ namespace FixSFCDetails
                 // This is skipped if an exception escapes above, because the catch sits outside
                 // it.
                 if (Directory.Exists(badFilePath))
-                    Privileger.RevokeGurrentUserPrivilege(badFilePath, ref identitySrc, ref fileSystemAccessRuleSrcReverted);
+                    Privileger.RevokeCurrentUserPrivilege(badFilePath, ref identitySrc, ref fileSystemAccessRuleSrcReverted);
             }
             catch (Exception e)
             {
@@ -970,7 +970,7 @@ namespace FixSFCDetails
                 lblRes.ForeColor = Color.Red;
                 // Replacement at reboot happens only after a restart. The shutdown privilege is
                 // granted just for the Reboot call.
-                if (MessageBox.Show(this, Common.LocRM.GetString("MessagBoxReboot"), string.Empty, MessageBoxButtons.OKCancel) == DialogResult.OK)
+                if (MessageBox.Show(this, Common.LocRM.GetString("MessageBoxReboot"), string.Empty, MessageBoxButtons.OKCancel) == DialogResult.OK)
                 {
                     PInvokePrivilege.GrantPrivileges();
                     PInvokePrivilege.GrantShutDown();
@@ -1035,7 +1035,7 @@ namespace FixSFCDetails
                                          SettingManager.UploadNotFixedResFlagFile;
             if (File.Exists(uploadNotFixedResFlagFileFullName))
             {
-                string url = NetUtil.ComposeUrl(NetUtil.UPLOAD_NO_TFIXED_RES);
+                string url = NetUtil.ComposeUrl(NetUtil.UPLOAD_NOT_FIXED_RES);
                 string resFileFullName = SettingManager.NotFixedResDir + "\\" +
                                         SettingManager.NotFixedResFileNameTmp;
                 FixMessage fixMessage = NetUtil.PostUploadFile(url, resFileFullName, SettingManager.FixMain);

@@ -10,7 +10,7 @@ namespace FixSFCDetails.Privilege
         /// <summary>
         /// Makes the current user the owner of dir and adds a full-control rule that inherits to
         /// subfolders and files. It returns the prior owner and the added rules so
-        /// RevokeGurrentUserPrivilege can undo both.
+        /// RevokeCurrentUserPrivilege can undo both.
         /// </summary>
         public static void GrantCurUserDirPrivilege(string dir, 
             out IdentityReference previousSid,
@@ -48,7 +48,7 @@ namespace FixSFCDetails.Privilege
         /// Restores the saved owner and removes exactly the rules that were added. A blank dir, a
         /// null owner or a null list makes this a no-op.
         /// </summary>
-        public static void RevokeGurrentUserPrivilege(string dir, 
+        public static void RevokeCurrentUserPrivilege(string dir, 
             ref IdentityReference previousSid,
             ref List<FileSystemAccessRule> acceRuleList)
         {

@@ -15,7 +15,7 @@ namespace FixSFCDetailsBase.Utils
         /// <summary>
         /// The server's API that takes the not-fixed report.
         /// </summary>
-        public const string UPLOAD_NO_TFIXED_RES = "UploadNotFixedRes";
+        public const string UPLOAD_NOT_FIXED_RES = "UploadNotFixedRes";
 
         public static string ComposeUrl(string api)
         {
