@@ -77,7 +77,7 @@ namespace FixSFCDetails
             this.lblCurVer.TabIndex = 1;
             this.lblCurVer.Text = "label1";
             // 
-            // updateForm
+            // UpdateForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -87,10 +87,10 @@ namespace FixSFCDetails
             this.Controls.Add(this.lblNewVer);
             this.Controls.Add(this.btnUpdate);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
-            this.Name = "updateForm";
+            this.Name = "UpdateForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Update";
-            this.Load += new System.EventHandler(this.updateForm_Load);
+            this.Load += new System.EventHandler(this.UpdateForm_Load);
             ((System.ComponentModel.ISupportInitialize)(this.iconBox)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();

@@ -42,7 +42,7 @@ namespace FixSFCDetails
             InitializeComponent();
         }
 
-        private void updateForm_Load(object sender, EventArgs e)
+        private void UpdateForm_Load(object sender, EventArgs e)
         {
             // The form must be shown with a MainForm as its owner. Otherwise the cast throws, or
             // mainForm stays null and the first mainForm.Version access throws.
