@@ -138,7 +138,7 @@ namespace FixSFCDetails
 
                 log.Trace("Func UpdateUrl OUT.");
             };
-            Task t1 = Task.Factory.StartNew(action, null);
+            Task.Factory.StartNew(action, null);
         }
 
         /// <summary>
@@ -192,7 +192,7 @@ namespace FixSFCDetails
 
                 log.Trace("Func UpdateUrl OUT.");
             };
-            Task t1 = Task.Factory.StartNew(action, null);
+            Task.Factory.StartNew(action, null);
             log.Trace("Func UpdateUrl OUT.");
         }
 
@@ -594,10 +594,7 @@ namespace FixSFCDetails
                 sInfo.cpyToDirBad = SettingManager.CpyToDir;
             }
             Invoke(setLblResStatusDelegate, new object[] { SystemColors.WindowText, "SearchLblResScan" });
-            {
-                CompareAndCopyTo(sInfo);
-                return;
-            }
+            CompareAndCopyTo(sInfo);
         }
 
         /// <summary>
@@ -735,8 +732,8 @@ namespace FixSFCDetails
                     Privileger.GrantCurUserDirPrivilege(badFilePath, out identitySrc, out fileSystemAccessRuleSrcReverted);
                 if (CopyFile(fileGridView.Rows[rowIdx].Cells[4].Value.ToString(), fileGridView.Rows[rowIdx].Cells[3].Value.ToString()))
                 {
-                    SetFixStatusDelegate setFixStatusDelegate1 = new SetFixStatusDelegate(SetGridViewFixStatus);
-                    Invoke(setFixStatusDelegate1, new object[] { rowIdx, 2, Color.Green, "CellFixedStr" });
+                    SetFixStatusDelegate setFixStatusDelegate = new SetFixStatusDelegate(SetGridViewFixStatus);
+                    Invoke(setFixStatusDelegate, new object[] { rowIdx, 2, Color.Green, "CellFixedStr" });
                     fixedCount++;
                     success = true;
                 }
@@ -750,8 +747,8 @@ namespace FixSFCDetails
                             // queued before the rename so that at reboot the target name is free.
                             PInvokeFile.MoveFileEx(fileGridView.Rows[rowIdx].Cells[3].Value.ToString(), null, MoveFileFlags.DelayUntilReboot);
                             PInvokeFile.MoveFileEx(fileGridView.Rows[rowIdx].Cells[3].Value.ToString() + "_Fix", fileGridView.Rows[rowIdx].Cells[3].Value.ToString(), MoveFileFlags.DelayUntilReboot);
-                            SetFixStatusDelegate setFixStatusDelegate2 = new SetFixStatusDelegate(SetGridViewFixStatus);
-                            Invoke(setFixStatusDelegate2, new object[] { rowIdx, 2, Color.Yellow, "CellDelayFixStr" });
+                            SetFixStatusDelegate setFixStatusDelegate = new SetFixStatusDelegate(SetGridViewFixStatus);
+                            Invoke(setFixStatusDelegate, new object[] { rowIdx, 2, Color.Yellow, "CellDelayFixStr" });
                             delayFixCount++;
                             success = true;
                         }
@@ -982,9 +979,9 @@ namespace FixSFCDetails
             else
             {
                 lblRes.Text = string.Format(Common.LocRM.GetString("LblResFixComplete"), fixedCount,
-                    (notFixedCount));
+                    notFixedCount);
                 lblRes.Tag = new string[] { "LblResFixComplete", fixedCount.ToString(),
-                    (notFixedCount).ToString() };
+                    notFixedCount.ToString() };
                 ControlEnable(true);
                 fileGridView.ColumnHeadersVisible = true;
                 lblRes.ForeColor = Color.Red;
@@ -1026,7 +1023,7 @@ namespace FixSFCDetails
 
                 }
             };
-            Task t1 = Task.Factory.StartNew(action, null);
+            Task.Factory.StartNew(action, null);
         }
 
         private void UploadNotFixedResFile()
@@ -1236,7 +1233,7 @@ namespace FixSFCDetails
                 FixFinishedDelegate fixFinishedDelegate = new FixFinishedDelegate(FixFinished);
                 Invoke(fixFinishedDelegate, new object[] { String.Empty, fixedCount, delayFixCount });
             };
-            Task t1 = Task.Factory.StartNew(action, null);
+            Task.Factory.StartNew(action, null);
             log.Trace("Func btnFix_Click OUT.");
         }
 

@@ -87,7 +87,7 @@ namespace FixSFCDetails
                 this.Invoke(lbl, versionStr);
             };
 
-            Task task = Task.Factory.StartNew(action, null);
+            Task.Factory.StartNew(action, null);
         }
 
         /// <summary>
@@ -546,8 +546,6 @@ namespace FixSFCDetails
 
             Action<object> action = (object obj) =>
             {
-                string errStr = string.Empty;
-                
                 SetControlStatusDelegate setCtrlEnable = this.SetControlEnable;
                 SetLblStatusDelegate setLblTxt = this.SetLblCurVersionStatus;
 
@@ -568,7 +566,7 @@ namespace FixSFCDetails
                 }
             };
 
-            Task task = Task.Factory.StartNew(action, null);
+            Task.Factory.StartNew(action, null);
         }
     }
 }

@@ -8,14 +8,14 @@ namespace FixSFCDetails.Dialog
     /// </summary>
     public class WindowWrapper : IWin32Window
     {
-        private nint _hwnd;
+        private IntPtr _hwnd;
 
-        public WindowWrapper(nint handle)
+        public WindowWrapper(IntPtr handle)
         {
             _hwnd = handle;
         }
 
-        public nint Handle
+        public IntPtr Handle
         {
             get { return _hwnd; }
         }
