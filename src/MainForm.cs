@@ -1145,7 +1145,7 @@ namespace FixSFCDetails
                 srcSysDirs = SettingManager.SrcSysDir.Split(new Char[] { ';' });
             else
                 srcSysDirs = new string[] { SettingManager.SrcSysDir };
-            string srcSysDirs1 = string.Empty;
+            string existingSrcSysDirs = string.Empty;
             // Blank entries and folders that do not exist are dropped, and the rest are joined
             // back with ';'. If none remain, the search is refused.
             for (int i = 0; i < srcSysDirs.Length; i++)
@@ -1157,12 +1157,12 @@ namespace FixSFCDetails
                     srcSysDirs[i] = srcSysDirs[i].Substring(0, srcSysDirs[i].Length - 1);
                 if (!Directory.Exists(srcSysDirs[i]))
                     continue;
-                if (!string.IsNullOrEmpty(srcSysDirs1))
-                    srcSysDirs1 += ";";
-                srcSysDirs1 += srcSysDirs[i];
+                if (!string.IsNullOrEmpty(existingSrcSysDirs))
+                    existingSrcSysDirs += ";";
+                existingSrcSysDirs += srcSysDirs[i];
             }
-            if (!string.IsNullOrEmpty(srcSysDirs1))
-                SettingManager.SrcSysDir = srcSysDirs1;
+            if (!string.IsNullOrEmpty(existingSrcSysDirs))
+                SettingManager.SrcSysDir = existingSrcSysDirs;
             else
             {
                 SetLblResStatus(Color.Red, "LblResSrcSystemNotExist");
